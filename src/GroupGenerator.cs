@@ -28,14 +28,11 @@ public sealed class GroupGenerator
 
             if (Backtrack(0, order, groups, targetCapacities, conflicts))
             {
-                var result = groups
-                    .Select(group => group.Select(i => students[i]).ToList())
-                    .Cast<IReadOnlyList<string>>()
-                    .ToList();
-
                 return new GroupAssignmentResult
                 {
-                    Groups = result
+                    Groups = groups
+                        .Select(group => group.Select(i => students[i]).ToList())
+                        .ToList()
                 };
             }
         }
